@@ -202,7 +202,7 @@ namespace emergencyscript
 			if (rand.Next(1, 3) == 1)
 				Function.Call("SET_CHAR_PROP_INDEX", p, 0, 0, 0);
 			// or type 2
-			if (rand.Next(1, 3) == 2)
+			else
 				Function.Call("SET_CHAR_PROP_INDEX", p, 0, 2, 0);
 
 			Wait(20);
