@@ -183,6 +183,8 @@ namespace emergencyscript
 			// The truck is released to the engine right away. Later code always checks
 			// Exists(auto) because the game may remove it.
 			auto.NoLongerNeeded();
+			// A new truck has no drive order yet, even if the game removed the last one on its way.
+			fireDrive = false;
 
 			Wait(20);
 			// Each ped creation returns early on failure, so later crew slots can stay unset.
@@ -297,17 +299,17 @@ namespace emergencyscript
 
 		public float hose_aim()
 		{
-			double newX = driveToLoc.X;
-			double newY = driveToLoc.Y;
+			double newX = driveToLoc.X - auto.Position.X;
+			double newY = driveToLoc.Y - auto.Position.Y;
 
-			// The angle is taken from the world origin to the fire position, not from the truck to
-			// the fire, so it depends only on where the fire is.
+			// The angle is taken from the truck to the fire position.
 			double result = Math.Atan2(newY, newX);
-			// Converts radians to degrees (180/π). Example: driveToLoc at (100, 100) gives atan2 =
-			// 0.785 rad, so 45 degrees.
+			// Converts radians to degrees (180/π). Example: the fire 100 units east and 100 north of
+			// the truck gives atan2 = 0.785 rad, so 45 degrees.
 			result *= 57.29577951308232;
 
-			return (float)result;
+			// The hose is attached to the truck, so the angle is turned into the truck's frame.
+			return (float)result - auto.Heading;
 		}
 
 		private void putOutFire()
@@ -357,11 +359,9 @@ namespace emergencyscript
 					Wait(1000);
 					destroyProp();
 
-					if (!Exists(auto))
-						return;
-
 					// await fire truck to cool down
-					Wait(10000);
+					if (Exists(auto))
+						Wait(10000);
 
 					if (Exists(water))
 					{
@@ -428,7 +428,7 @@ namespace emergencyscript
 					// or dead.
 					p = auto.CreatePedOnSeat(VehicleSeat.Driver);
 				}
-				if (!Exists(auto))
+				if (!Exists(auto) || !Exists(p))
 				{
 					return fireDrive;
 				}
@@ -538,6 +538,9 @@ namespace emergencyscript
 
 				p = auto.CreatePedOnSeat(VehicleSeat.Driver);
 			}
+
+			if (!Exists(p))
+				return HQdrive;
 
 			if (!p.isSittingInVehicle(auto))
 				p.WarpIntoVehicle(auto, VehicleSeat.Driver);
@@ -789,10 +792,11 @@ namespace emergencyscript
 				// increase + 1 degree each interval to improve visual efficiency
 				a++;
 
-				// This assumes water was created by putOutFire, because it is deleted without an
-				// Exists check.
-				water.NoLongerNeeded();
-				water.Delete();
+				if (Exists(water))
+				{
+					water.NoLongerNeeded();
+					water.Delete();
+				}
 
 				if (Exists(auto))
 					water = World.CreateObject("amb_apple_1", auto.GetOffset(new Vector3(0F, 30F, 0F)));
@@ -854,8 +858,11 @@ namespace emergencyscript
 
 				Wait(7000);
 
-				water.NoLongerNeeded();
-				water.Delete();
+				if (Exists(water))
+				{
+					water.NoLongerNeeded();
+					water.Delete();
+				}
 
 				if (Exists(auto))
 					water = World.CreateObject("amb_apple_1", auto.GetOffset(new Vector3(0F, 30F, 0F)));
@@ -942,25 +949,28 @@ namespace emergencyscript
 		}
 		/// <summary>
 		/// Only crew members who are outside the truck walk to hall 2, whichever hall is nearer.
-		/// Each of them calls clearTask, which resets the whole crew.
+		/// Each of them has only its own tasks cleared, so the orders of the others stand.
 		/// </summary>
 		public void pedWalk()
 		{
 			if (Exists(pass) && !pass.isSittingInVehicle(auto))
 			{
-				clearTask();
+				pass.Task.ClearAll();
+				pass.Task.AlwaysKeepTask = true;
 				pass.Task.GoTo(fireHall2.Around(10), false);
 				pass.SayAmbientSpeech("SHOCKED");
 			}
 			if (Exists(pass2) && !pass2.isSittingInVehicle(auto))
 			{
-				clearTask();
+				pass2.Task.ClearAll();
+				pass2.Task.AlwaysKeepTask = true;
 				pass2.Task.GoTo(fireHall2.Around(10), false);
 				pass2.SayAmbientSpeech("THANKS");
 			}
 			if (Exists(pass3) && !pass3.isSittingInVehicle(auto))
 			{
-				clearTask();
+				pass3.Task.ClearAll();
+				pass3.Task.AlwaysKeepTask = true;
 				pass3.Task.GoTo(fireHall2.Around(10), false);
 				pass3.SayAmbientSpeech("THANKS");
 			}

@@ -51,6 +51,7 @@ namespace GTA
 		public bool isOnFire { get; set; }
 		public bool isDriveable { get; set; } = true;
 		public bool isUpsideDown { get; set; }
+		public float Heading { get; set; }
 		public bool AllowSirenWithoutDriver { get; set; }
 
 		public bool SirenActive

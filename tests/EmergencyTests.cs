@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GTA;
@@ -71,6 +72,12 @@ namespace tests
 			Vehicle truck = Trucks()[0];
 			Assert.True(truck.SirenActive);
 
+			// the game removes the released truck on its way: the next one gets its drive order too
+			truck.Delete();
+			Ticks(2);
+			truck = Assert.Single(Trucks());
+			Assert.True(truck.SirenActive);
+
 			Ticks(1);
 			Assert.True(truck.Position.DistanceTo(car.Position) < 25);
 		}
@@ -78,11 +85,22 @@ namespace tests
 		[Fact]
 		public void CrewPutsOutTheFireAndGetsBackIn()
 		{
-			Ticks(3);
+			// no hose made yet: the sweep goes on without one
+			script.pedAnim();
+
+			Ticks(2);
+			// the hose, attached to the truck, is turned toward the fire whichever way the truck faces
+			Vehicle truck = Trucks()[0];
+			truck.Heading = 30F;
+			double turn = (truck.Heading + script.hose_aim()) * Math.PI / 180;
+			float away = truck.Position.DistanceTo(car.Position);
+			Assert.Equal(car.Position.X - truck.Position.X, away * Math.Cos(turn), 1);
+			Assert.Equal(car.Position.Y - truck.Position.Y, away * Math.Sin(turn), 1);
+
+			Ticks(1);
 
 			Assert.False(car.isOnFire);
 			Assert.Empty(World.Entities.OfType<GTA.Object>());
-			Vehicle truck = Trucks()[0];
 			Assert.Equal(4, World.Entities.OfType<Ped>().Count(p => p.isSittingInVehicle(truck)));
 		}
 
@@ -107,13 +125,20 @@ namespace tests
 			Ticks(1);
 			Vehicle truck = Trucks()[0];
 			Ped chief = truck.GetPedOnSeat(VehicleSeat.Driver);
+			// two firemen are out too: each walks off, not only the last one told
+			Ped[] firemen = { truck.GetPedOnSeat(VehicleSeat.RightFront), truck.GetPedOnSeat(VehicleSeat.LeftRear) };
+			foreach (Ped fireman in firemen)
+				fireman.Task.LeaveVehicle(truck, true);
 			Player.WarpIntoVehicle(truck, VehicleSeat.Driver);
 			Vector3 parked = truck.Position;
 			float away = chief.Position.DistanceTo(fireHall1);
+			float[] firemenAway = firemen.Select(f => f.Position.DistanceTo(fireHall2)).ToArray();
 
 			Ticks(3);
 			Assert.True(truck.Position.DistanceTo(parked) < 0.01F);
 			Assert.True(chief.Position.DistanceTo(fireHall1) < away - 10);
+			for (int n = 0; n < firemen.Length; n++)
+				Assert.True(firemen[n].Position.DistanceTo(fireHall2) < firemenAway[n] - 10);
 		}
 
 		[Fact]
