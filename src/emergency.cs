@@ -393,11 +393,9 @@ namespace emergencyscript
 				return fireDrive;
 			}
 
-			Vector3 autoPos = auto.Position;
-
 			// Past 400 units from the player, the whole crew and truck are deleted instead of
 			// driving.
-			if(autoPos.DistanceTo(Player.Character.Position) > 400)
+			if(auto.Position.DistanceTo(Player.Character.Position) > 400)
 			{
 				pedcleanup();
 				HQdrive = false;
