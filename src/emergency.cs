@@ -720,8 +720,8 @@ namespace emergencyscript
 
 		}
 		/// <summary>
-		/// This blocks for about 37 seconds in total: 6.5 seconds, then two passes of roughly 11.6
-		/// seconds each. The hose object is recreated twice per pass to sweep the jet.
+		/// This blocks for about 30 seconds in total: 6.5 seconds, then two passes of 11.7 seconds
+		/// each. The hose object is recreated twice per pass to sweep the jet.
 		/// </summary>
 		public void pedAnim()
 		{
